@@ -1,0 +1,6 @@
+public enum DirectionType
+{
+    Left,
+    Center,
+    Right
+}

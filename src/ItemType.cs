@@ -1,0 +1,16 @@
+public enum ItemType
+{
+    InfoSign,
+    TimberCostSign,
+    RedwoodCostSign,
+    CarCostSign,
+    LeftSign,
+    RightSign,
+    TimberItem,
+    RedWoodItem,
+    CoalItem,
+    TimberOnCarItem,
+    RedwoodOnCarItem,
+    LogCarItem,
+    CoalCarItem
+}

@@ -1,0 +1,11 @@
+public enum TileType
+{
+    NONE,
+    REGULAR,
+    TIMBER,
+    REDWOOD,
+    COAL,
+    CRANE,
+    JUNCTION,
+    END
+}
