@@ -18,29 +18,32 @@ public static class Program
         Console.WriteLine(Screen());
         string line;
         while((line = Console.ReadLine()) != null && line.Trim() != "quit")
-        {
-            string[] words = line.Trim().Split(' ', 2);
-            string name = words.Length > 1 ? words[1] : "";
-            if(words[0] == "click")
-                Click(name);
-            else if(words[0] == "hover")
-                Hover(name);
-            else if(words[0] == "go")
-                Go();
-            else if(words[0] == "faster")
-                game.trainManager.IncreaseSpeed();
-            else if(words[0] == "restart")
-                game.Restart();
-            else if(words[0] == "wait")
-                Engine.Run(float.Parse(name, CultureInfo.InvariantCulture));
-            else
-            {
-                Console.WriteLine("Commands: click NAME, hover NAME, go, faster, restart, wait SECONDS, quit");
-                continue;
-            }
-            Settle();
-            Console.WriteLine(Screen());
-        }
+            Console.WriteLine(Command(line.Trim()));
+    }
+
+    /// <summary>
+    /// Does what a typed command says, lets a few seconds of frames pass and returns the screen.
+    /// </summary>
+    public static string Command(string line)
+    {
+        string[] words = line.Split(' ', 2);
+        string name = words.Length > 1 ? words[1] : "";
+        if(words[0] == "click")
+            Click(name);
+        else if(words[0] == "hover")
+            Hover(name);
+        else if(words[0] == "go")
+            Go();
+        else if(words[0] == "faster")
+            game.trainManager.IncreaseSpeed();
+        else if(words[0] == "restart")
+            game.Restart();
+        else if(words[0] == "wait")
+            Engine.Run(float.Parse(name, CultureInfo.InvariantCulture));
+        else
+            return "Commands: click NAME, hover NAME, go, faster, restart, wait SECONDS, quit";
+        Settle();
+        return Screen();
     }
 
     public static void Start()
@@ -54,7 +57,7 @@ public static class Program
     /// <summary>
     /// Frames run until the train stands still, then a few seconds more.
     /// </summary>
-    public static void Settle()
+    static void Settle()
     {
         for (int i = 0; i < 5000 && game.isTrainMoving; i++)
             Engine.Frame();
@@ -62,13 +65,20 @@ public static class Program
     }
 
     /// <summary>
-    /// Puts the mouse over the active object of that name nearest the front car, for one frame.
+    /// The active object of that name nearest the front car.
     /// </summary>
-    public static bool Hover(string name)
+    public static Transform Find(string name)
     {
         Vector3 front = game.trainManager.trains[0].transform.position;
-        Transform target = Object.FindObjectsOfType<Transform>().Where(t => t.name == name)
-            .OrderBy(t => Vector3.Distance(t.position, front)).FirstOrDefault();
+        return Object.FindObjectsOfType<Transform>().Where(t => t.name == name).OrderBy(t => Vector3.Distance(t.position, front)).FirstOrDefault();
+    }
+
+    /// <summary>
+    /// Puts the mouse over it for one frame.
+    /// </summary>
+    static bool Hover(string name)
+    {
+        Transform target = Find(name);
         if(target == null)
         {
             Console.WriteLine("There is no " + name + " here.");
@@ -79,7 +89,7 @@ public static class Program
         return true;
     }
 
-    public static void Click(string name)
+    static void Click(string name)
     {
         if(!Hover(name))
             return;
@@ -91,7 +101,7 @@ public static class Program
     /// <summary>
     /// The next stop button, with the mouse on it and so off the world.
     /// </summary>
-    public static void Go()
+    static void Go()
     {
         Input.mousePosition = Vector3.one * -1000;
         game.NextStop();
@@ -106,7 +116,7 @@ public static class Program
         {
             string shown = new[] {"ShowIcon", "ShowItemIcon", "ShowX"}.FirstOrDefault(icon.animator.GetBool);
             if(shown != null)
-                screen.AppendLine("icon of " + icon.transform.parent.name + ": " + shown + " " + icon.itemIconText.text.Replace("\n", " "));
+                screen.AppendLine("icon of " + icon.transform.parent.name + ": " + (shown + " " + icon.itemIconText.text.Replace("\n", " ")).Trim());
         }
         foreach (TrainCar car in game.trainManager.trains.Select(train => train.GetComponent<TrainCar>()))
         {

@@ -6,7 +6,7 @@ using UnityEngine.Splines;
 
 public static class Scene
 {
-    public static readonly TileType[] route = {TileType.TIMBER, TileType.COAL, TileType.REDWOOD, TileType.CRANE, TileType.NONE,
+    public static TileType[] route = {TileType.TIMBER, TileType.COAL, TileType.REDWOOD, TileType.CRANE, TileType.NONE,
         TileType.COAL, TileType.JUNCTION, TileType.REDWOOD, TileType.CRANE, TileType.REGULAR, TileType.END};
     static readonly float[] gaps = {2, 5, 5, 5};
 
