@@ -210,7 +210,7 @@ public class GameManager : MonoBehaviour
         // Only one car can be bought at a station.
         foreach (var other in tileSpawner.currTile.itemList)
         {
-            if(other != item && (other.itemType == ItemType.LogCarItem || other.itemType == ItemType.CoalCarItem))
+            if(other.itemType == ItemType.LogCarItem || other.itemType == ItemType.CoalCarItem)
                 other.BoughtCar();
         }
         soundManager.Play("Coin");

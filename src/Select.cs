@@ -21,9 +21,9 @@ public class Select : MonoBehaviour
     void Update()
     {
         // Hover and click are ignored while the train moves, and the hover state is left as it is.
-        if(Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hitInfo) && !gameManagerScript.isTrainMoving)
+        if(!gameManagerScript.isTrainMoving)
         {
-            Item itemScript = hitInfo.transform.GetComponentInParent<Item>();
+            Item itemScript = Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hitInfo) ? hitInfo.transform.GetComponentInParent<Item>() : null;
             if(itemScript == null)
             {
                 if(prevItemHover != null)
@@ -50,8 +50,9 @@ public class Select : MonoBehaviour
             {
                 itemScript.ClickOnItem();
                 itemClickEvent.Invoke(itemScript);
-                // After a click there is no hover to clear later, so the stored hover is reset.
-                prevItemHover = null;
+                // After a click that uses the item up there is no hover to clear later, so the stored
+                // hover is reset.
+                prevItemHover = itemScript.alreadyClicked ? null : itemScript;
             }
             else if(!itemScript.alreadyHovered)
             {
