@@ -56,13 +56,11 @@ public class TrainManager : MonoBehaviour
     {
         if(item.itemType == ItemType.TimberItem || item.itemType == ItemType.RedWoodItem)
         {
-            bool succ = false;
             for (int i = 0; i < trainCars.Length; i++)
             {
                 if(trainCars[i].exists && trainCars[i].carType == CarType.LogCar && trainCars[i].log == false)
                 {
                     trainCars[i].AddOrSellLog(true, item.itemType);
-                    succ = true;
                     item.Selected();
                     return true;
                 }
@@ -72,14 +70,12 @@ public class TrainManager : MonoBehaviour
         // Coal goes to the first coal car with room, and logs go to the first empty log car.
         if(item.itemType == ItemType.CoalItem)
         {
-            bool succ = false;
             for (int i = 0; i < trainCars.Length; i++)
             {
                 if(trainCars[i].exists && trainCars[i].carType == CarType.CoalCar && trainCars[i].CanAddCoal())
                 {
                     trainCars[i].AddCoal();
                     item.Selected();
-                    succ = true;
                     return true;
                 }
             }
