@@ -105,14 +105,14 @@ public class TrainManager : MonoBehaviour
     /// </summary>
     public int NumberOfCars()
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < trainCars.Length; i++)
         {
             if(!trainCars[i].exists)
                 break;
-            num++;
+            count++;
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -157,14 +157,14 @@ public class TrainManager : MonoBehaviour
 
     public int CountCoal()
     {
-        int num = 0;
+        int total = 0;
 
         for (int i = 0; i < trains.Length; i++)
         {
             if(trainCars[i].exists && trainCars[i].carType == CarType.CoalCar)
-                num += trainCars[i].coal;
+                total += trainCars[i].coal;
         }
-        return num;
+        return total;
     }
 
     public bool AllCarsBought()
@@ -232,16 +232,16 @@ public class TrainManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds gaps[0] through gaps[num], so gaps must have at least as many entries as trains. For
-    /// example, gaps 2, 5 and 5 put car 2 at 12 back.
+    /// Adds gaps[0] through gaps[carIndex], so gaps must have at least as many entries as trains.
+    /// For example, gaps 2, 5 and 5 put car 2 at 12 back.
     /// </summary>
-    float GetNewCarZ(int num)
+    float GetNewCarZ(int carIndex)
     {
-        float num2 = 0f;
-        for (int i = 0; i < num + 1; i++)
+        float z = 0f;
+        for (int i = 0; i < carIndex + 1; i++)
         {
-            num2 += gaps[i];
+            z += gaps[i];
         }
-        return num2;
+        return z;
     }
 }
